@@ -607,6 +607,22 @@ public class CharacterManager : MonoBehaviour {
 		wrongWayRightCollider.isTrigger = true;
 	}
 
+	void OnCollisionEnter2D(Collision2D collision){
+
+		if(protectMode && isAlive){
+
+			justCollided = true;
+			collideCount++;
+
+			crashParticle.transform.position = charAnim.transform.position;
+			crashParticle.Play ();
+
+			charAnim.transform.position -= charAnim.transform.up * stepBackDistance;
+
+			Managers.soundManager.PlayCrashSound ();
+		}
+	}
+
 	public void UnlockCharacter(int charID){
 		
 		if(charID < MINVIDEOCHAR || charID > MAXVIDEOCHAR){
