@@ -171,8 +171,8 @@ public static class Scene
 		cm.timeToStartSpeedUp = 20;
 		cm.wheelRect = Make ("wheelRect", null, new Vector3 (0, -600, 0), Vector3.one, typeof (RectTransform)).GetComponent<RectTransform> ();
 		cm.angleMultiplier = 1;
-		cm.rotateLerpSpeed = 4;
-		cm.maxAngle = 60;
+		cm.rotateLerpSpeed = 5;
+		cm.maxAngle = 80;
 		cm.maxAngleWhenRelease = 20;
 		cm.wheelReturnLerpSpeed = 8;
 		cm.rotAngleTap = 600;
