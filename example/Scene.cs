@@ -131,7 +131,11 @@ public static class Scene
 			if (t == typeof (GameObject)) {
 				return go;
 			}
-			return typeof (Transform).IsAssignableFrom (t) ? go.transform : go.AddComponent (t);
+			Component c = typeof (Transform).IsAssignableFrom (t) ? go.transform : go.AddComponent (t);
+			if (c is Collider2D plain) {
+				plain.enabled = false;
+			}
+			return c;
 		}
 		return typeof (UnityEngine.Object).IsAssignableFrom (t) ? Activator.CreateInstance (t) : null;
 	}
