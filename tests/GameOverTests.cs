@@ -39,9 +39,7 @@ public class GameOverTests
 	{
 		Host host = Crashed ();
 		int score = SceneManager.score;
-		Play.Until (host, () => SceneManager.gameState == "Continue");
-		host.Run ("click sceneManager HideContinuePopupAndGameOver");
-		host.Run ("frames 30");
+		Play.CrashToGameOver (host);
 		Assert.Equal ("NEW RECORD", Managers.sceneManager.newBestText.text);
 		Assert.Equal (score, PlayerPrefs.GetInt ("HiScore"));
 		Assert.Equal (score.ToString (), Managers.sceneManager.gameOverScoreText.text);

@@ -17,9 +17,9 @@ public static class Play
 	}
 
 	// Past the splash and the daily bonus popup, to the menu.
-	public static Host AtMenu (int seed = 1)
+	public static Host AtMenu (int seed = 1, SystemLanguage language = SystemLanguage.English)
 	{
-		Host host = Fresh (seed: seed);
+		Host host = Fresh (language, seed);
 		host.Run ("frames 120");
 		host.Run ("click sceneManager HideDailyBonusPopup");
 		Assert.Equal ("Menu", SceneManager.gameState);
@@ -33,6 +33,15 @@ public static class Play
 		}
 		Assert.True (done (), host.Status ());
 		return host.Status ();
+	}
+
+	// A run that crashes on the first turn, through the continue popup to the game over.
+	public static void CrashToGameOver (Host host)
+	{
+		Until (host, () => !CharacterManager.isAlive);
+		Until (host, () => SceneManager.gameState == "Continue");
+		host.Run ("click sceneManager HideContinuePopupAndGameOver");
+		host.Run ("frames 30");
 	}
 
 	public static Transform Car => Managers.characterManager.charAnim.transform;
