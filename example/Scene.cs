@@ -58,7 +58,7 @@ public static class Scene
 		startLine.GetComponent<BoxCollider2D> ().isTrigger = true;
 		startLine.AddComponent<StartTrigger> ();
 		BuildCar ();
-		BuildScene (start);
+		SceneManager scene = BuildScene ();
 		BuildRoads (start);
 		BuildMissions ();
 		BuildArena ();
@@ -82,6 +82,8 @@ public static class Scene
 			}
 		}
 		Fill (missionBar, missionBar.transform);
+		// Shown on the game overs that offer a gift.
+		scene.btnGiftAnim.gameObject.SetActive (false);
 		Wiring [modes.arenaToggle] = modes.SetMode;
 		Wiring [modes.tapToggle] = modes.SetControlMode;
 
@@ -198,7 +200,7 @@ public static class Scene
 		cm.wrongWayRightCollider = wrongWay;
 	}
 
-	static void BuildScene (Road start)
+	static SceneManager BuildScene ()
 	{
 		var sm = new GameObject ("sceneManager").AddComponent<SceneManager> ();
 		sm.startTriggerAnim = startLine.GetComponent<Animator> ();
@@ -209,6 +211,7 @@ public static class Scene
 		sm.minGift = 40;
 		sm.maxTimeForSplash = 3;
 		sm.timeFor1Point = 0.1f;
+		return sm;
 	}
 
 	static GameObject startLine;
