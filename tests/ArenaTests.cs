@@ -6,8 +6,7 @@ public class ArenaTests
 	static Host ArenaRun ()
 	{
 		Host host = Play.AtMenu ();
-		host.Run ("click sceneManager LoadSceneFromMenu");
-		Play.EndRun (host);
+		Play.EndRuns (host, 1);
 		host.Run ("toggle gameModeManager arenaToggle");
 		host.Run ("click sceneManager LoadSceneFromGameOver");
 		return host;

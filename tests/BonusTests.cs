@@ -51,13 +51,9 @@ public class BonusTests
 	public void TheFreeGiftAndItsRewardPopupAddGems ()
 	{
 		Host host = Play.AtMenu ();
-		host.Run ("click sceneManager LoadSceneFromMenu");
-		Play.EndRun (host);
-		for (int run = 2; run <= 3; run++) {
-			Assert.False (Managers.sceneManager.btnGiftAnim.gameObject.activeSelf);
-			host.Run ("click sceneManager LoadSceneFromGameOver");
-			Play.EndRun (host);
-		}
+		Play.EndRuns (host, 2);
+		Assert.False (Managers.sceneManager.btnGiftAnim.gameObject.activeSelf);
+		Play.EndRuns (host, 1);
 		Assert.True (Managers.sceneManager.btnGiftAnim.gameObject.activeSelf);
 		int gems = CharacterManager.gem;
 		host.Run ("click sceneManager GiveFreeGift");

@@ -5,8 +5,7 @@ public class GameOverTests
 {
 	static Host Crashed ()
 	{
-		Host host = Play.AtMenu ();
-		host.Run ("click sceneManager LoadSceneFromMenu");
+		Host host = Play.Running ();
 		Play.Until (host, () => !CharacterManager.isAlive);
 		return host;
 	}
@@ -61,12 +60,7 @@ public class GameOverTests
 	public void TheGameOverAfterTheThirdRunStillTakesAClick ()
 	{
 		Host host = Play.AtMenu ();
-		host.Run ("click sceneManager LoadSceneFromMenu");
-		Play.EndRun (host);
-		for (int run = 2; run <= 3; run++) {
-			host.Run ("click sceneManager LoadSceneFromGameOver");
-			Play.EndRun (host);
-		}
+		Play.EndRuns (host, 3);
 		Assert.Equal (0, SceneManager.sessionSinceLastAds);
 		Assert.False (Managers.adsManager.HasInterstitialAds ());
 		host.Run ("click sceneManager LoadSceneFromGameOver");

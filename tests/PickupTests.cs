@@ -3,18 +3,10 @@ using Xunit;
 
 public class PickupTests
 {
-	static Host Ready ()
-	{
-		Host host = Play.AtMenu ();
-		host.Run ("click sceneManager LoadSceneFromMenu");
-		Play.Until (host, () => CharacterManager.isReady);
-		return host;
-	}
-
 	[Fact]
 	public void DrivingIntoAGemCollectsItOnce ()
 	{
-		Host host = Ready ();
+		Host host = Play.Ready ();
 		int gems = CharacterManager.gem;
 		Gem gem = Managers.roadManager.gems [0];
 		gem.isActive = true;
@@ -35,7 +27,7 @@ public class PickupTests
 	[Fact]
 	public void AShieldOutlastsAHitForProtectTime ()
 	{
-		Host host = Ready ();
+		Host host = Play.Ready ();
 		Shield shield = Managers.roadManager.shields [0];
 		shield.isActive = true;
 		shield.transform.position = Play.Car.position + Vector3.up * 0.3f;

@@ -26,6 +26,25 @@ public static class Play
 		return host;
 	}
 
+	// From the menu, a run; with taps, tap control switched on first.
+	public static Host Running (bool taps = false)
+	{
+		Host host = AtMenu ();
+		if (taps) {
+			host.Run ("toggle gameModeManager tapToggle");
+		}
+		host.Run ("click sceneManager LoadSceneFromMenu");
+		return host;
+	}
+
+	// A run whose car has crossed the start line.
+	public static Host Ready (bool taps = false)
+	{
+		Host host = Running (taps);
+		Until (host, () => CharacterManager.isReady);
+		return host;
+	}
+
 	public static string Until (Host host, Func<bool> done, int frames = 1200)
 	{
 		for (int i = 0; i < frames && !done (); i++) {
@@ -51,6 +70,15 @@ public static class Play
 	{
 		host.Run ("click sceneManager LoadGameOverFast");
 		Until (host, () => SceneManager.clickable);
+	}
+
+	// Runs from the menu or the game over, each ended at once.
+	public static void EndRuns (Host host, int runs)
+	{
+		for (int i = 0; i < runs; i++) {
+			host.Run (SceneManager.gameState == "Menu" ? "click sceneManager LoadSceneFromMenu" : "click sceneManager LoadSceneFromGameOver");
+			EndRun (host);
+		}
 	}
 
 	// Holds a finger on the screen half that turns the car toward the road ahead (tap control).

@@ -5,16 +5,6 @@ using Xunit;
 
 public class RoadTests
 {
-	static Host Running (bool taps = false)
-	{
-		Host host = Play.AtMenu ();
-		if (taps) {
-			host.Run ("toggle gameModeManager tapToggle");
-		}
-		host.Run ("click sceneManager LoadSceneFromMenu");
-		return host;
-	}
-
 	// What RoadManager.Update does each time the road must grow.
 	static void Generate (int count)
 	{
@@ -28,7 +18,7 @@ public class RoadTests
 	[Fact]
 	public void PiecesAreGeneratedEndToEndAheadOfTheMovingCamera ()
 	{
-		Host host = Running (taps: true);
+		Host host = Play.Running (taps: true);
 		Managers.roadManager.level2 = 1000;
 		Play.Drive (host, 60 * 12);
 
@@ -53,7 +43,7 @@ public class RoadTests
 	[Fact]
 	public void ARunThatDoesNotSteerDiesOnTheEdge ()
 	{
-		Host host = Running ();
+		Host host = Play.Running ();
 		Play.Until (host, () => !CharacterManager.isAlive);
 		Assert.InRange (Play.Car.position.y, 2, 2.5f);
 		Assert.Equal ("Explode", host.Run ("print characterManager explodeCircleAnim"));
@@ -65,7 +55,7 @@ public class RoadTests
 	[Fact]
 	public void WhichPiecesComeDependsOnTheScore ()
 	{
-		Running ();
+		Play.Running ();
 		int[] Ids (int score)
 		{
 			SceneManager.score = score;
@@ -83,7 +73,7 @@ public class RoadTests
 	[Fact]
 	public void ADeadEndTakesTheLastPieceBack ()
 	{
-		Running ();
+		Play.Running ();
 		Road last = RoadManager.lastRoad, before = last.previousRoad;
 		RoadManager.usingRoads [1].transform.position = last.nextPosTransform.position + Vector3.up * 0.3f;
 		Generate (1);
@@ -95,7 +85,7 @@ public class RoadTests
 	[Fact]
 	public void ARoundRoadLoopsBackUnderItsBridge ()
 	{
-		Running ();
+		Play.Running ();
 		int from = RoadManager.usingRoads.Count;
 		typeof (RoadManager).GetMethod ("GenerateRoundRoad", BindingFlags.NonPublic | BindingFlags.Instance).Invoke (Managers.roadManager, new object[] { true });
 		Road[] loop = RoadManager.usingRoads.Skip (from).ToArray ();
@@ -112,7 +102,7 @@ public class RoadTests
 	[Fact]
 	public void ObstaclesComeOnlyOnStraightsPastTheScore ()
 	{
-		Running ();
+		Play.Running ();
 		Managers.roadManager.obstacleRate = 1;
 		Managers.roadManager.distanceBetweenObstacle = 0;
 		SceneManager.score = Managers.roadManager.scoreToStartSpawnObstacle - 1;

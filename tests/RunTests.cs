@@ -3,22 +3,10 @@ using Xunit;
 
 public class RunTests
 {
-	static Host Ready (bool taps = false)
-	{
-		Host host = Play.AtMenu ();
-		if (taps) {
-			host.Run ("toggle gameModeManager tapToggle");
-		}
-		host.Run ("click sceneManager LoadSceneFromMenu");
-		Play.Until (host, () => CharacterManager.isReady);
-		return host;
-	}
-
 	[Fact]
 	public void ARunStartsAndCountsOnceTheCarCrossesTheStartLine ()
 	{
-		Host host = Play.AtMenu ();
-		host.Run ("click sceneManager LoadSceneFromMenu");
+		Host host = Play.Running ();
 		Assert.Equal ("Scene", SceneManager.gameState);
 		Assert.True (Managers.soundManager.engineSource.isPlaying);
 		Assert.Equal (Managers.themeManager.bgColors [ThemeManager.currentTheme], Camera.main.backgroundColor);
@@ -40,7 +28,7 @@ public class RunTests
 	[Fact]
 	public void TheWheelTurnsTheCar ()
 	{
-		Host host = Ready ();
+		Host host = Play.Ready ();
 		host.Run ("touch 740 360");
 		for (int degrees = 10; degrees <= 60; degrees += 10) {
 			host.Run (Arc (degrees));
@@ -64,7 +52,7 @@ public class RunTests
 	[Fact]
 	public void TapsTurnTheCar ()
 	{
-		Host host = Ready (taps: true);
+		Host host = Play.Ready (taps: true);
 		host.Run ("touch 900 900");
 		host.Run ("frames 10");
 		host.Run ("release");

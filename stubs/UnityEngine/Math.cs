@@ -32,7 +32,6 @@ namespace UnityEngine
 			return (float)(Math.Acos (Math.Clamp ((from.x * to.x + from.y * to.y) / d, -1.0, 1.0)) * 180.0 / Math.PI);
 		}
 
-		public override string ToString () => $"({x:F2}, {y:F2})";
 	}
 
 	public struct Vector3
@@ -76,7 +75,6 @@ namespace UnityEngine
 
 		internal static Vector3 Scale (Vector3 a, Vector3 b) => new Vector3 (a.x * b.x, a.y * b.y, a.z * b.z);
 
-		public override string ToString () => $"({x:F2}, {y:F2}, {z:F2})";
 	}
 
 	public struct Quaternion
@@ -143,7 +141,6 @@ namespace UnityEngine
 		public static Color white => new Color (1, 1, 1, 1);
 		public static Color black => new Color (0, 0, 0, 1);
 
-		public override string ToString () => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
 	}
 
 	public struct Rect
@@ -162,8 +159,6 @@ namespace UnityEngine
 			min = center - size * 0.5f;
 			max = center + size * 0.5f;
 		}
-
-		public Vector3 center => (min + max) * 0.5f;
 
 		public bool Intersects (Bounds o) =>
 			min.x <= o.max.x && max.x >= o.min.x && min.y <= o.max.y && max.y >= o.min.y && min.z <= o.max.z && max.z >= o.min.z;
