@@ -52,6 +52,23 @@ public class RoadTests
 		Play.Until (host, () => SceneManager.gameState == "Continue");
 	}
 
+	// Once the car has passed a piece's way out, the no-regret wall stands behind it.
+	[Fact]
+	public void TurningBackEndsTheRunOnTheNoRegretWall ()
+	{
+		Host host = Play.Ready (taps: true);
+		Road first = RoadManager.usingRoads [1];
+		Vector3 exit = first.nextPosTransform.position;
+		for (int i = 0; i < 600 && first.noRegret.isActive; i++) {
+			Play.Drive (host, 1);
+		}
+		Assert.True ((exit - Managers.roadManager.noRegretColliderTransform.position).magnitude < 1e-4f);
+		host.Run ("release");
+		Play.Car.Rotate (0, 0, 180);
+		Play.Until (host, () => !CharacterManager.isAlive, 60);
+		Assert.Equal ("active", host.Run ("print characterManager wrongWayObj"));
+	}
+
 	[Fact]
 	public void WhichPiecesComeDependsOnTheScore ()
 	{
