@@ -26,6 +26,11 @@ public class Host
 	{
 		string[] w = line.Split (' ', StringSplitOptions.RemoveEmptyEntries);
 		string arg (int i) => i < w.Length ? w [i] : null;
+		if (arg (0) == "print") {
+			return Member (arg (1), arg (2), out object owner, out MemberInfo member) && w.Length == 3
+				? Show (member is FieldInfo f ? f.GetValue (owner) : ((PropertyInfo)member).GetValue (owner))
+				: "cannot read: " + line;
+		}
 		bool done = w.Length > 0 && (w [0] switch {
 			"frames" => int.TryParse (arg (1), out int n) && Frames (n),
 			"touch" => Press (arg (1), arg (2), TouchPhase.Began),
@@ -35,17 +40,9 @@ public class Host
 			"select" => Select (arg (1)),
 			"toggle" => Flip (arg (1), arg (2)),
 			"focus" => bool.TryParse (arg (1), out bool focus) && Focus (focus),
-			"print" => Member (arg (1), arg (2), out _, out _),
 			_ => false
 		});
-		if (!done) {
-			return "cannot read: " + line;
-		}
-		if (w [0] == "print") {
-			Member (w [1], w [2], out object owner, out MemberInfo member);
-			return Show (member is FieldInfo f ? f.GetValue (owner) : ((PropertyInfo)member).GetValue (owner));
-		}
-		return Status ();
+		return done ? Status () : "cannot read: " + line;
 	}
 
 	public string Status ()

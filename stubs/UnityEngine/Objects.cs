@@ -41,7 +41,7 @@ namespace UnityEngine
 			for (Type t = from.GetType (); t != typeof (Component); t = t.BaseType) {
 				foreach (FieldInfo f in t.GetFields (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					object value = f.GetValue (from);
-					if (value is Array array && !(value is string)) {
+					if (value is Array array) {
 						Array copy = (Array)array.Clone ();
 						for (int i = 0; i < copy.Length; i++) {
 							copy.SetValue (Mapped (copy.GetValue (i), map), i);
