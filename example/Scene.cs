@@ -23,7 +23,7 @@ public static class Scene
 	public static readonly Dictionary<Toggle, Action> Wiring = new Dictionary<Toggle, Action> ();
 
 	static readonly Dictionary<string, int> ArrayLengths = new Dictionary<string, int> {
-		["charIcons"] = 28, ["lockIconRects"] = 28, ["carImgSprites"] = 28, ["carLightSprites"] = 28,
+		["charIcons"] = 28, ["carImgSprites"] = 28, ["carLightSprites"] = 28,
 		["steeringWheelsSprites"] = 28, ["charPriceTexts"] = 17, ["charVideoCountTexts"] = 8,
 		["charVideoWarningAnims"] = 8, ["charGameOverAnims"] = 3, ["menuObjs"] = 2, ["gameOverObjs"] = 2, ["sceneObjs"] = 2
 	};
