@@ -33,9 +33,9 @@ public class Host
 		}
 		bool done = w.Length > 0 && (w [0] switch {
 			"frames" => int.TryParse (arg (1), out int n) && Frames (n),
-			"touch" => Press (arg (1), arg (2), TouchPhase.Began),
-			"move" => finger != null && Press (arg (1), arg (2), TouchPhase.Moved),
-			"release" => finger != null && Press (finger.Value.x.ToString (CultureInfo.InvariantCulture), finger.Value.y.ToString (CultureInfo.InvariantCulture), TouchPhase.Ended),
+			"touch" => Press (Point (arg (1), arg (2)), TouchPhase.Began),
+			"move" => finger != null && Press (Point (arg (1), arg (2)), TouchPhase.Moved),
+			"release" => Press (finger, TouchPhase.Ended),
 			"click" => Click (arg (1), arg (2), arg (3)),
 			"select" => Select (arg (1)),
 			"toggle" => Flip (arg (1), arg (2)),
@@ -67,13 +67,16 @@ public class Host
 		Engine.Frame (FrameTime);
 	}
 
+	static Vector2? Point (string x, string y) =>
+		float.TryParse (x, CultureInfo.InvariantCulture, out float px) && float.TryParse (y, CultureInfo.InvariantCulture, out float py) ? new Vector2 (px, py) : null;
+
 	// A finger comes down, moves or lifts: one frame with that phase.
-	bool Press (string x, string y, TouchPhase phase)
+	bool Press (Vector2? at, TouchPhase phase)
 	{
-		if (!float.TryParse (x, CultureInfo.InvariantCulture, out float px) || !float.TryParse (y, CultureInfo.InvariantCulture, out float py)) {
+		if (at == null) {
 			return false;
 		}
-		finger = new Vector2 (px, py);
+		finger = at;
 		Frame (phase);
 		if (phase == TouchPhase.Ended) {
 			finger = null;
