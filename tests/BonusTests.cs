@@ -48,7 +48,7 @@ public class BonusTests
 
 	// The gift button shows on the game over of every fifteenth run from the third.
 	[Fact]
-	public void TheFreeGiftAndItsRewardPopupAddGems ()
+	public void TheFreeGiftPaysOnce ()
 	{
 		Host host = Play.AtMenu ();
 		Play.EndRuns (host, 2);
@@ -63,7 +63,7 @@ public class BonusTests
 		Assert.Equal ("Reward", SceneManager.gameState);
 		host.Run ("click sceneManager HideRewardPopup");
 		Assert.Equal ("GameOver", SceneManager.gameState);
-		Assert.Equal (gems + 110, PlayerPrefs.GetInt ("Gem"));
+		Assert.Equal (gems + 100, PlayerPrefs.GetInt ("Gem"));
 	}
 
 	[Fact]

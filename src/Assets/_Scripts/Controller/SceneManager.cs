@@ -177,6 +177,8 @@ public class SceneManager : MonoBehaviour {
 
 	private string[] iOSVersionStrings;
 
+	private bool rewardFromGift;
+
 	void Awake () {
 		clickable = true;
 
@@ -311,6 +313,8 @@ public class SceneManager : MonoBehaviour {
 		btnGiftAnim.gameObject.SetActive(false);
 
 		Managers.soundManager.PlayClickSound();
+
+		rewardFromGift = true;
 
 		ShowRewardPopup ();
 
@@ -793,21 +797,26 @@ public class SceneManager : MonoBehaviour {
 
 			rewardPopupAnim.SetTrigger ("Disappear");
 
-			CharacterManager.gem += gemEarnPerVideo;
+			// the gift's gems were given when it opened the popup
+			if (!rewardFromGift) {
+				CharacterManager.gem += gemEarnPerVideo;
 
-			gemText.text = CharacterManager.gem.ToString();
+				gemText.text = CharacterManager.gem.ToString();
 
-			Managers.missionManager.gemText.text = gemText.text;
+				Managers.missionManager.gemText.text = gemText.text;
 
-			Managers.characterManager.gemText.text = gemText.text;
+				Managers.characterManager.gemText.text = gemText.text;
 
-			PlayerPrefs.SetInt("Gem", CharacterManager.gem);
+				PlayerPrefs.SetInt("Gem", CharacterManager.gem);
 
-			rewardAddAnim.SetTrigger ("Appear");
+				rewardAddAnim.SetTrigger ("Appear");
 
-			sessionSinceLastAds = 0;
+				sessionSinceLastAds = 0;
 
-			timeSinceLastAds = 0;
+				timeSinceLastAds = 0;
+			}
+
+			rewardFromGift = false;
 
 			if (Managers.adsManager.HasIncentivizedAds()) {
 				charSelectVideoBtn.SetActive (true);
