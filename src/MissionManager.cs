@@ -315,7 +315,7 @@ public class MissionManager : MonoBehaviour
 			}
 		}
 
-		if (currentMission < missionStrings.Length && progress >= missionPointNumbers [currentMission]) {
+		if (currentMission < missionStrings.Length && progress >= missionTargetNumbers [currentMission]) {
 			FinishMission ();
 		}
 		
