@@ -44,6 +44,16 @@ public class BonusTests
 		host.Run ("frames 120");
 		Assert.Equal ("Menu", SceneManager.gameState);
 		Assert.Equal (100, CharacterManager.gem);
+
+		// The game closes on the last day before the popup comes.
+		PlayerPrefs.DeleteAll ();
+		PlayerPrefs.SetInt ("DailyBonusDay", 6);
+		Host.Start (SystemLanguage.English, 1).Run ("frames 30");
+		PlayerPrefs.SetInt ("DailyBonusDate", 0);
+		host = Host.Start (SystemLanguage.English, 1);
+		host.Run ("frames 120");
+		Assert.Equal ("Menu", SceneManager.gameState);
+		Assert.Equal (100, CharacterManager.gem);
 	}
 
 	// The gift button shows on the game over of every fifteenth run from the third.

@@ -14,7 +14,8 @@ public class DailyBonusManager : MonoBehaviour {
 	public void GetDailyBonusInfo(){
 		int today = (DateTime.Today - DateTime.MinValue).Days;
 
-		if(PlayerPrefs.GetInt("FinishDailyBonus") == 0 && PlayerPrefs.GetInt("DailyBonusDate") != today){
+		// The finish flag is saved once the popup shows; the day counter also tells the table is used up.
+		if(PlayerPrefs.GetInt("FinishDailyBonus") == 0 && PlayerPrefs.GetInt("DailyBonusDay") < dailyBonusGems.Length && PlayerPrefs.GetInt("DailyBonusDate") != today){
 			int day = PlayerPrefs.GetInt("DailyBonusDay");
 
 			CharacterManager.gem += dailyBonusGems[day];
