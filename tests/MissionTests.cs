@@ -76,6 +76,10 @@ public class MissionTests
 		host.Run ("click sceneManager LoadSceneFromGameOver");
 		Assert.Equal ("DÉPART", Managers.sceneManager.startTextMesh.text);
 
+		var texts = new GameObject ("texts").AddComponent<LocalizationManager> ();
+		texts.localizationFile = new TextAsset ("Key,English,French\n\"Score 20, then 30\",\"Score 20, then 30\",\"Marque 20, puis \"\"30\"\"\"\n");
+		Assert.Equal ("Marque 20, puis \"30\"", texts.GetLocalizedString ("Score 20, then 30"));
+
 		Play.Fresh (SystemLanguage.Japanese);
 		Assert.Equal ("BEST", Managers.localizationManager.GetLocalizedString ("BEST"));
 		Assert.Equal ("Score 20 in one run", MissionManager.misisonBarGUIs [0].missionText.text);

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 
 public class LocalizationManager : MonoBehaviour {
 
@@ -26,8 +27,14 @@ public class LocalizationManager : MonoBehaviour {
 			column = Array.IndexOf(languages, SystemLanguage.English.ToString());
 		}
 		for(int i = 1; i < rows.Length; i++){
-			string[] cells = rows[i].Split(',');
-			texts[cells[0]] = cells[column];
+			// a comma outside double quotes ends a cell
+			string[] cells = Regex.Split(rows[i], ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
+			texts[Unquote(cells[0])] = Unquote(cells[column]);
 		}
+	}
+
+	// A cell in double quotes may hold commas; a doubled quote inside stands for one.
+	static string Unquote(string cell){
+		return cell.StartsWith("\"") ? cell.Substring(1, cell.Length - 2).Replace("\"\"", "\"") : cell;
 	}
 }
