@@ -279,6 +279,7 @@ public class RoadManager : MonoBehaviour
                         usingRoads[i].theShield = null;
                     }
                     usingRoads.RemoveAt(i);
+                    --i;
                 }
             }
         }
@@ -449,8 +450,9 @@ public class RoadManager : MonoBehaviour
                 }
             }
             overlapRoads[nextRoadList[roadIndex]].transform.position = Vector3.down*68f;
-            if(isOverlapping || (lastRoadIDs[0] == lastRoadIDs[1] && lastRoadIDs[1] == roadIndex))
+            if(isOverlapping || (lastRoadIDs[0] == lastRoadIDs[1] && lastRoadIDs[1] == toReturn))
             {
+                isOverlapping = true;
                 nextRoadList.RemoveAt(roadIndex);
                 if(nextRoadList.Count <= 0)
                 {
@@ -478,11 +480,13 @@ public class RoadManager : MonoBehaviour
         {
             lastRoad.theGem.transform.position = (Vector3.left + Vector3.down)*86f;
             lastRoad.theGem.isActive = false;
+            lastRoad.theGem = null;
         }
         if(lastRoad.theShield != null)
         {
             lastRoad.theShield.transform.position = (Vector3.left + Vector3.down)*128f;
             lastRoad.theShield.isActive = false;
+            lastRoad.theShield = null;
         }
         lastRoad = lastRoad.previousRoad;
     }
@@ -645,6 +649,7 @@ public class RoadManager : MonoBehaviour
         if(roadGenerated >= roadToStartSpawnGem && Random.value < gemRate)
         {
             SpawnGem(currentRoad.gemPoses[Random.Range(0, 100)%currentRoad.gemPoses.Length].position);
+            currentRoad.theGem = gems[(currentGemIndex + gems.Length - 1)%gems.Length];
         }
     }
 
