@@ -14,10 +14,10 @@ public class DailyBonusManager : MonoBehaviour {
 	public void GetDailyBonusInfo(){
 		int today = (DateTime.Today - DateTime.MinValue).Days;
 
-		// The finish flag is saved once the popup shows; the day counter also tells the table is used up.
-		if(PlayerPrefs.GetInt("FinishDailyBonus") == 0 && PlayerPrefs.GetInt("DailyBonusDay") < dailyBonusGems.Length && PlayerPrefs.GetInt("DailyBonusDate") != today){
-			int day = PlayerPrefs.GetInt("DailyBonusDay");
+		int day = PlayerPrefs.GetInt("DailyBonusDay");
 
+		// The finish flag is saved once the popup shows; the day counter also tells the table is used up.
+		if(PlayerPrefs.GetInt("FinishDailyBonus") == 0 && day < dailyBonusGems.Length && PlayerPrefs.GetInt("DailyBonusDate") != today){
 			CharacterManager.gem += dailyBonusGems[day];
 			PlayerPrefs.SetInt("Gem", CharacterManager.gem);
 
