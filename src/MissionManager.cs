@@ -9,7 +9,7 @@ public class MissionManager : MonoBehaviour
 	public static int progress;
 	public static int[] missionClaimed;
 	public static int[] missionSkipped;
-	public static MissionBarGUI[] misisonBarGUIs;
+	public static MissionBarGUI[] missionBarGUIs;
 	public static int skipCost;
 
 	public ScrollRect missionScrollRect;
@@ -79,12 +79,12 @@ public class MissionManager : MonoBehaviour
 			Managers.characterManager.gemText.text = gemText.text;
 			gemCostText.text = "-" + skipCost.ToString ();
 			gemCostAnim.SetTrigger ("Appear");
-			misisonBarGUIs [currentMission].numberBGCircle.color = darkColor;
-			misisonBarGUIs [currentMission].numberText.color = skipColor;
-			misisonBarGUIs [currentMission].barImg.color = skipColor;
-			misisonBarGUIs [currentMission].skippedTextRectTransform.gameObject.SetActive (true);
-			misisonBarGUIs [currentMission].gemIconRectTransform.gameObject.SetActive (false);
-			misisonBarGUIs [currentMission].progressText.text = string.Empty;
+			missionBarGUIs [currentMission].numberBGCircle.color = darkColor;
+			missionBarGUIs [currentMission].numberText.color = skipColor;
+			missionBarGUIs [currentMission].barImg.color = skipColor;
+			missionBarGUIs [currentMission].skippedTextRectTransform.gameObject.SetActive (true);
+			missionBarGUIs [currentMission].gemIconRectTransform.gameObject.SetActive (false);
+			missionBarGUIs [currentMission].progressText.text = string.Empty;
 			PlayerPrefs.SetInt ("MissionSkipped" + currentMission.ToString (), 1);
 			missionSkipped [currentMission] = 1;
 			PlayerPrefs.SetInt ("MissionClaimed" + currentMission.ToString (), 1);
@@ -95,17 +95,17 @@ public class MissionManager : MonoBehaviour
 
 			if (currentMission < missionStrings.Length) {
 
-				misisonBarGUIs [currentMission].numberBGCircle.color = Color.white;
-				misisonBarGUIs [currentMission].numberText.color = currentMissionBarColor;
-				misisonBarGUIs [currentMission].barImg.color = currentMissionBarColor;
-				misisonBarGUIs [currentMission].missionText.text = Managers.localizationManager.GetLocalizedString (missionStrings [currentMission]);
-				misisonBarGUIs [currentMission].gemIconRectTransform.gameObject.SetActive (true);
+				missionBarGUIs [currentMission].numberBGCircle.color = Color.white;
+				missionBarGUIs [currentMission].numberText.color = currentMissionBarColor;
+				missionBarGUIs [currentMission].barImg.color = currentMissionBarColor;
+				missionBarGUIs [currentMission].missionText.text = Managers.localizationManager.GetLocalizedString (missionStrings [currentMission]);
+				missionBarGUIs [currentMission].gemIconRectTransform.gameObject.SetActive (true);
 				progress = 0;
 				PlayerPrefs.SetInt ("Progress", progress);
-				misisonBarGUIs [currentMission].progressText.text = "0/" + missionTargetNumbers [currentMission].ToString ();
-				skipBtnHolderRectTransform.anchoredPosition = misisonBarGUIs [currentMission].missionBarRectTransform.anchoredPosition;
+				missionBarGUIs [currentMission].progressText.text = "0/" + missionTargetNumbers [currentMission].ToString ();
+				skipBtnHolderRectTransform.anchoredPosition = missionBarGUIs [currentMission].missionBarRectTransform.anchoredPosition;
 				skipBtnText.text = "-" + skipCost.ToString ();
-				missionStatusText.text = misisonBarGUIs [currentMission].missionText.text + "\n" + misisonBarGUIs [currentMission].progressText.text;
+				missionStatusText.text = missionBarGUIs [currentMission].missionText.text + "\n" + missionBarGUIs [currentMission].progressText.text;
 
 			} else {
 
@@ -219,30 +219,30 @@ public class MissionManager : MonoBehaviour
 
 		}
 
-		misisonBarGUIs = new MissionBarGUI [missionStrings.Length];
-		misisonBarGUIs [0] = missionBarGUIPrefab;
+		missionBarGUIs = new MissionBarGUI [missionStrings.Length];
+		missionBarGUIs [0] = missionBarGUIPrefab;
 
-		for (int i = 1; i < misisonBarGUIs.Length; i++) {
+		for (int i = 1; i < missionBarGUIs.Length; i++) {
 
-			misisonBarGUIs [i] = Instantiate (missionBarGUIPrefab, Vector3.zero, Quaternion.identity) as MissionBarGUI;
-			misisonBarGUIs [i].btnClaim.name = i.ToString ();
+			missionBarGUIs [i] = Instantiate (missionBarGUIPrefab, Vector3.zero, Quaternion.identity) as MissionBarGUI;
+			missionBarGUIs [i].btnClaim.name = i.ToString ();
 
 			if (i >= 9) {
-				misisonBarGUIs [i].numberText.text = (i + 1).ToString ();
+				missionBarGUIs [i].numberText.text = (i + 1).ToString ();
 			} else {
-				misisonBarGUIs [i].numberText.text = "0" + (i + 1).ToString ();
+				missionBarGUIs [i].numberText.text = "0" + (i + 1).ToString ();
 			}
 				
-			misisonBarGUIs [i].gemIconText.text = "+" + missionRewardGems [i].ToString ();
-			misisonBarGUIs [i].transform.SetParent (missionContentTransform, false);
-			misisonBarGUIs [i].GetComponent<RectTransform> ().anchoredPosition = misisonBarGUIs [i - 1].GetComponent<RectTransform> ().anchoredPosition + missionBarGap * Vector2.down;
+			missionBarGUIs [i].gemIconText.text = "+" + missionRewardGems [i].ToString ();
+			missionBarGUIs [i].transform.SetParent (missionContentTransform, false);
+			missionBarGUIs [i].GetComponent<RectTransform> ().anchoredPosition = missionBarGUIs [i - 1].GetComponent<RectTransform> ().anchoredPosition + missionBarGap * Vector2.down;
 
 		}
 
 		skipBtnHolderRectTransform.transform.SetParent (missionContentTransform);
 
 		if (currentMission < missionStrings.Length) {
-			skipBtnHolderRectTransform.anchoredPosition = misisonBarGUIs [currentMission].missionBarRectTransform.anchoredPosition;
+			skipBtnHolderRectTransform.anchoredPosition = missionBarGUIs [currentMission].missionBarRectTransform.anchoredPosition;
 		} else {
 			skipBtnHolderRectTransform.gameObject.SetActive (false);
 		}
@@ -251,65 +251,65 @@ public class MissionManager : MonoBehaviour
 			
 			if (i == currentMission) {
 
-				misisonBarGUIs [i].barImg.color = currentMissionBarColor;
-				misisonBarGUIs [i].progressText.text = progress.ToString () + "/" + missionTargetNumbers [i].ToString ();
-				misisonBarGUIs [i].checkedIconRectTransform.gameObject.SetActive (false);
-				misisonBarGUIs [i].claimBtnRectTransform.gameObject.SetActive (false);
-				misisonBarGUIs [i].missionText.text = Managers.localizationManager.GetLocalizedString (missionStrings [i]);
-				misisonBarGUIs [i].numberBGCircle.color = Color.white;
-				misisonBarGUIs [i].numberText.color = currentMissionBarColor;
-				missionStatusText.text = misisonBarGUIs [i].missionText.text + "\n" + misisonBarGUIs [i].progressText.text;
+				missionBarGUIs [i].barImg.color = currentMissionBarColor;
+				missionBarGUIs [i].progressText.text = progress.ToString () + "/" + missionTargetNumbers [i].ToString ();
+				missionBarGUIs [i].checkedIconRectTransform.gameObject.SetActive (false);
+				missionBarGUIs [i].claimBtnRectTransform.gameObject.SetActive (false);
+				missionBarGUIs [i].missionText.text = Managers.localizationManager.GetLocalizedString (missionStrings [i]);
+				missionBarGUIs [i].numberBGCircle.color = Color.white;
+				missionBarGUIs [i].numberText.color = currentMissionBarColor;
+				missionStatusText.text = missionBarGUIs [i].missionText.text + "\n" + missionBarGUIs [i].progressText.text;
 
 			} else {
 
-				misisonBarGUIs [i].numberBGCircle.color = darkColor;
-				misisonBarGUIs [i].numberText.color = nextMissionBarColor;
+				missionBarGUIs [i].numberBGCircle.color = darkColor;
+				missionBarGUIs [i].numberText.color = nextMissionBarColor;
 
 				if (i < currentMission) {
 
-					misisonBarGUIs [i].missionText.text = Managers.localizationManager.GetLocalizedString (missionStrings [i]);
+					missionBarGUIs [i].missionText.text = Managers.localizationManager.GetLocalizedString (missionStrings [i]);
 					missionSkipped [i] = PlayerPrefs.GetInt ("MissionSkipped" + i.ToString ());
 
 					if (missionSkipped [i] == 1) {
 
-						misisonBarGUIs [i].barImg.color = skipColor;
-						misisonBarGUIs [i].progressText.text = string.Empty;
-						misisonBarGUIs [i].skippedTextRectTransform.gameObject.SetActive (true);
-						misisonBarGUIs [i].gemIconRectTransform.gameObject.SetActive (false);
-						misisonBarGUIs [i].checkedIconRectTransform.gameObject.SetActive (false);
-						misisonBarGUIs [i].claimBtnRectTransform.gameObject.SetActive (false);
+						missionBarGUIs [i].barImg.color = skipColor;
+						missionBarGUIs [i].progressText.text = string.Empty;
+						missionBarGUIs [i].skippedTextRectTransform.gameObject.SetActive (true);
+						missionBarGUIs [i].gemIconRectTransform.gameObject.SetActive (false);
+						missionBarGUIs [i].checkedIconRectTransform.gameObject.SetActive (false);
+						missionBarGUIs [i].claimBtnRectTransform.gameObject.SetActive (false);
 
 					} else {
 
-						misisonBarGUIs [i].barImg.color = finishedMissionBarColor;
-						misisonBarGUIs [i].progressText.text = string.Empty;
+						missionBarGUIs [i].barImg.color = finishedMissionBarColor;
+						missionBarGUIs [i].progressText.text = string.Empty;
 						missionClaimed [i] = PlayerPrefs.GetInt ("MissionClaimed" + i.ToString ());
 
 						if (missionClaimed [i] == 1) {
 
-							misisonBarGUIs [i].gemIconRectTransform.gameObject.SetActive (false);
-							misisonBarGUIs [i].checkedIconRectTransform.gameObject.SetActive (true);
-							misisonBarGUIs [i].claimBtnRectTransform.gameObject.SetActive (false);
-							misisonBarGUIs [i].gemIconRectTransform.gameObject.SetActive (false);
+							missionBarGUIs [i].gemIconRectTransform.gameObject.SetActive (false);
+							missionBarGUIs [i].checkedIconRectTransform.gameObject.SetActive (true);
+							missionBarGUIs [i].claimBtnRectTransform.gameObject.SetActive (false);
+							missionBarGUIs [i].gemIconRectTransform.gameObject.SetActive (false);
 
 						} else {
 
-							misisonBarGUIs [i].gemIconRectTransform.gameObject.SetActive (true);
-							misisonBarGUIs [i].checkedIconRectTransform.gameObject.SetActive (false);
-							misisonBarGUIs [i].claimBtnRectTransform.gameObject.SetActive (true);
-							misisonBarGUIs [i].gemIconRectTransform.gameObject.SetActive (true);
-							misisonBarGUIs [i].progressText.text = Managers.localizationManager.GetLocalizedString ("DONE");
+							missionBarGUIs [i].gemIconRectTransform.gameObject.SetActive (true);
+							missionBarGUIs [i].checkedIconRectTransform.gameObject.SetActive (false);
+							missionBarGUIs [i].claimBtnRectTransform.gameObject.SetActive (true);
+							missionBarGUIs [i].gemIconRectTransform.gameObject.SetActive (true);
+							missionBarGUIs [i].progressText.text = Managers.localizationManager.GetLocalizedString ("DONE");
 						}
 					}
 
 				} else {
 
-					misisonBarGUIs [i].barImg.color = nextMissionBarColor;
-					misisonBarGUIs [i].progressText.text = "N/A";
-					misisonBarGUIs [i].missionText.text = "N/A";
-					misisonBarGUIs [i].gemIconRectTransform.gameObject.SetActive (false);
-					misisonBarGUIs [i].checkedIconRectTransform.gameObject.SetActive (false);
-					misisonBarGUIs [i].claimBtnRectTransform.gameObject.SetActive (false);
+					missionBarGUIs [i].barImg.color = nextMissionBarColor;
+					missionBarGUIs [i].progressText.text = "N/A";
+					missionBarGUIs [i].missionText.text = "N/A";
+					missionBarGUIs [i].gemIconRectTransform.gameObject.SetActive (false);
+					missionBarGUIs [i].checkedIconRectTransform.gameObject.SetActive (false);
+					missionBarGUIs [i].claimBtnRectTransform.gameObject.SetActive (false);
 
 				}
 			}
@@ -383,8 +383,8 @@ public class MissionManager : MonoBehaviour
 
 				progress++;
 				PlayerPrefs.SetInt ("Progress", progress);
-				misisonBarGUIs [currentMission].progressText.text = progress.ToString () + "/" + missionTargetNumbers [currentMission].ToString ();
-				missionStatusText.text = misisonBarGUIs [currentMission].missionText.text + "\n" + misisonBarGUIs [currentMission].progressText.text;
+				missionBarGUIs [currentMission].progressText.text = progress.ToString () + "/" + missionTargetNumbers [currentMission].ToString ();
+				missionStatusText.text = missionBarGUIs [currentMission].missionText.text + "\n" + missionBarGUIs [currentMission].progressText.text;
 
 				if (progress >= missionTargetNumbers [currentMission]) {
 					FinishMission ();
@@ -410,8 +410,8 @@ public class MissionManager : MonoBehaviour
 
 				progress++;
 				PlayerPrefs.SetInt ("Progress", progress);
-				misisonBarGUIs [currentMission].progressText.text = progress.ToString () + "/" + missionTargetNumbers [currentMission].ToString ();
-				missionStatusText.text = misisonBarGUIs [currentMission].missionText.text + "\n" + misisonBarGUIs [currentMission].progressText.text;
+				missionBarGUIs [currentMission].progressText.text = progress.ToString () + "/" + missionTargetNumbers [currentMission].ToString ();
+				missionStatusText.text = missionBarGUIs [currentMission].missionText.text + "\n" + missionBarGUIs [currentMission].progressText.text;
 
 				if (progress >= missionTargetNumbers [currentMission]) {
 					FinishMission ();
@@ -442,8 +442,8 @@ public class MissionManager : MonoBehaviour
 				
 				progress++;
 				PlayerPrefs.SetInt ("Progress", progress);
-				misisonBarGUIs [currentMission].progressText.text = progress.ToString () + "/" + missionTargetNumbers [currentMission].ToString ();
-				missionStatusText.text = misisonBarGUIs [currentMission].missionText.text + "\n" + misisonBarGUIs [currentMission].progressText.text;
+				missionBarGUIs [currentMission].progressText.text = progress.ToString () + "/" + missionTargetNumbers [currentMission].ToString ();
+				missionStatusText.text = missionBarGUIs [currentMission].missionText.text + "\n" + missionBarGUIs [currentMission].progressText.text;
 
 				if (progress >= missionTargetNumbers [currentMission]) {
 					FinishMission ();
@@ -453,8 +453,8 @@ public class MissionManager : MonoBehaviour
 
 				progress = 0;
 				PlayerPrefs.SetInt ("Progress", progress);
-				misisonBarGUIs [currentMission].progressText.text = "0/" + missionTargetNumbers [currentMission].ToString ();
-				missionStatusText.text = misisonBarGUIs [currentMission].missionText.text + "\n" + misisonBarGUIs [currentMission].progressText.text;
+				missionBarGUIs [currentMission].progressText.text = "0/" + missionTargetNumbers [currentMission].ToString ();
+				missionStatusText.text = missionBarGUIs [currentMission].missionText.text + "\n" + missionBarGUIs [currentMission].progressText.text;
 
 			}
 			
@@ -475,8 +475,8 @@ public class MissionManager : MonoBehaviour
 				
 				progress++;
 				PlayerPrefs.SetInt ("Progress", progress);
-				misisonBarGUIs [currentMission].progressText.text = progress.ToString () + "/" + missionTargetNumbers [currentMission].ToString ();
-				missionStatusText.text = misisonBarGUIs [currentMission].missionText.text + "\n" + misisonBarGUIs [currentMission].progressText.text;
+				missionBarGUIs [currentMission].progressText.text = progress.ToString () + "/" + missionTargetNumbers [currentMission].ToString ();
+				missionStatusText.text = missionBarGUIs [currentMission].missionText.text + "\n" + missionBarGUIs [currentMission].progressText.text;
 
 				if (progress >= missionTargetNumbers [currentMission]) {
 					FinishMission ();
@@ -486,8 +486,8 @@ public class MissionManager : MonoBehaviour
 
 				progress = 0;
 				PlayerPrefs.SetInt ("Progress", progress);
-				misisonBarGUIs [currentMission].progressText.text = "0/" + missionTargetNumbers [currentMission].ToString ();
-				missionStatusText.text = misisonBarGUIs [currentMission].missionText.text + "\n" + misisonBarGUIs [currentMission].progressText.text;
+				missionBarGUIs [currentMission].progressText.text = "0/" + missionTargetNumbers [currentMission].ToString ();
+				missionStatusText.text = missionBarGUIs [currentMission].missionText.text + "\n" + missionBarGUIs [currentMission].progressText.text;
 
 			}
 			
@@ -513,8 +513,8 @@ public class MissionManager : MonoBehaviour
 			
 			progress += SceneManager.score;
 			PlayerPrefs.SetInt ("Progress", progress);
-			misisonBarGUIs [currentMission].progressText.text = progress.ToString () + "/" + missionTargetNumbers [currentMission].ToString ();
-			missionStatusText.text = misisonBarGUIs [currentMission].missionText.text + "\n" + misisonBarGUIs [currentMission].progressText.text;
+			missionBarGUIs [currentMission].progressText.text = progress.ToString () + "/" + missionTargetNumbers [currentMission].ToString ();
+			missionStatusText.text = missionBarGUIs [currentMission].missionText.text + "\n" + missionBarGUIs [currentMission].progressText.text;
 
 			if (progress >= missionTargetNumbers [currentMission]) {
 				FinishMission ();
@@ -536,8 +536,8 @@ public class MissionManager : MonoBehaviour
 			
 			progress += CharacterManager.lastGemCollected;
 			PlayerPrefs.SetInt ("Progress", progress);
-			misisonBarGUIs [currentMission].progressText.text = progress.ToString () + "/" + missionTargetNumbers [currentMission].ToString ();
-			missionStatusText.text = misisonBarGUIs [currentMission].missionText.text + "\n" + misisonBarGUIs [currentMission].progressText.text;
+			missionBarGUIs [currentMission].progressText.text = progress.ToString () + "/" + missionTargetNumbers [currentMission].ToString ();
+			missionStatusText.text = missionBarGUIs [currentMission].missionText.text + "\n" + missionBarGUIs [currentMission].progressText.text;
 
 			if (progress >= missionTargetNumbers [currentMission]) {
 				FinishMission ();
@@ -560,11 +560,11 @@ public class MissionManager : MonoBehaviour
 
 	public void FinishMission ()
 	{
-		misisonBarGUIs [currentMission].barImg.color = finishedMissionBarColor;
-		misisonBarGUIs [currentMission].claimBtnRectTransform.gameObject.SetActive (true);
-		misisonBarGUIs [currentMission].numberBGCircle.color = darkColor;
-		misisonBarGUIs [currentMission].progressText.text = Managers.localizationManager.GetLocalizedString ("DONE");
-		misisonBarGUIs [currentMission].numberText.color = nextMissionBarColor;
+		missionBarGUIs [currentMission].barImg.color = finishedMissionBarColor;
+		missionBarGUIs [currentMission].claimBtnRectTransform.gameObject.SetActive (true);
+		missionBarGUIs [currentMission].numberBGCircle.color = darkColor;
+		missionBarGUIs [currentMission].progressText.text = Managers.localizationManager.GetLocalizedString ("DONE");
+		missionBarGUIs [currentMission].numberText.color = nextMissionBarColor;
 		missionClaimed [currentMission] = 0;
 		PlayerPrefs.SetInt ("MissionClaimed" + currentMission.ToString(), 0);
 		currentMission++;
@@ -572,15 +572,15 @@ public class MissionManager : MonoBehaviour
 
 		if (currentMission < missionStrings.Length) {
 
-			misisonBarGUIs [currentMission].barImg.color = currentMissionBarColor;
+			missionBarGUIs [currentMission].barImg.color = currentMissionBarColor;
 			progress = 0;
 			PlayerPrefs.SetInt ("Progress", progress);
-			misisonBarGUIs [currentMission].progressText.text = "0/" + missionTargetNumbers [currentMission].ToString ();
-			misisonBarGUIs [currentMission].missionText.text = Managers.localizationManager.GetLocalizedString (missionStrings [currentMission]);
-			misisonBarGUIs [currentMission].numberBGCircle.color = Color.white;
-			misisonBarGUIs [currentMission].numberText.color = currentMissionBarColor;
-			misisonBarGUIs [currentMission].gemIconRectTransform.gameObject.SetActive (true);
-			missionStatusText.text = misisonBarGUIs [currentMission].missionText.text + "\n" + misisonBarGUIs [currentMission].progressText.text;
+			missionBarGUIs [currentMission].progressText.text = "0/" + missionTargetNumbers [currentMission].ToString ();
+			missionBarGUIs [currentMission].missionText.text = Managers.localizationManager.GetLocalizedString (missionStrings [currentMission]);
+			missionBarGUIs [currentMission].numberBGCircle.color = Color.white;
+			missionBarGUIs [currentMission].numberText.color = currentMissionBarColor;
+			missionBarGUIs [currentMission].gemIconRectTransform.gameObject.SetActive (true);
+			missionStatusText.text = missionBarGUIs [currentMission].missionText.text + "\n" + missionBarGUIs [currentMission].progressText.text;
 
 		} else {
 
@@ -598,10 +598,10 @@ public class MissionManager : MonoBehaviour
 		CharacterManager.gem += missionRewardGems [myCurrentMission];
 		PlayerPrefs.SetInt ("Gem", CharacterManager.gem);
 		Managers.sceneManager.gemText.text = Managers.characterManager.gemText.text = gemText.text = CharacterManager.gem.ToString ();
-		misisonBarGUIs [myCurrentMission].claimBtnRectTransform.gameObject.SetActive (false);
-		misisonBarGUIs [myCurrentMission].checkedIconRectTransform.gameObject.SetActive (true);
-		misisonBarGUIs [myCurrentMission].gemIconRectTransform.gameObject.SetActive (false);
-		misisonBarGUIs [myCurrentMission].progressText.text = string.Empty;
+		missionBarGUIs [myCurrentMission].claimBtnRectTransform.gameObject.SetActive (false);
+		missionBarGUIs [myCurrentMission].checkedIconRectTransform.gameObject.SetActive (true);
+		missionBarGUIs [myCurrentMission].gemIconRectTransform.gameObject.SetActive (false);
+		missionBarGUIs [myCurrentMission].progressText.text = string.Empty;
 		gemAddText.text = "+" + missionRewardGems [myCurrentMission].ToString ();
 		gemAddAnim.SetTrigger ("Appear");
 

@@ -33,9 +33,9 @@ public class MissionTests
 
 		host.Run ("click sceneManager ShowMissionPopup");
 		Assert.Equal ("Mission", SceneManager.gameState);
-		MissionBarGUI bar = MissionManager.misisonBarGUIs [0];
+		MissionBarGUI bar = MissionManager.missionBarGUIs [0];
 		Assert.Equal ("DONE", bar.progressText.text);
-		Assert.Equal ("N/A", MissionManager.misisonBarGUIs [2].missionText.text);
+		Assert.Equal ("N/A", MissionManager.missionBarGUIs [2].missionText.text);
 		int gems = CharacterManager.gem;
 		host.Run ("select 0");
 		host.Run ("click missionManager Claim");
@@ -58,7 +58,7 @@ public class MissionTests
 		Assert.Equal (99999 - 50, CharacterManager.gem);
 		Assert.Equal (2, MissionManager.currentMission);
 		Assert.Equal (1, PlayerPrefs.GetInt ("MissionSkipped1"));
-		Assert.True (MissionManager.misisonBarGUIs [1].skippedTextRectTransform.gameObject.activeSelf);
+		Assert.True (MissionManager.missionBarGUIs [1].skippedTextRectTransform.gameObject.activeSelf);
 		Assert.Equal ("-75", Managers.missionManager.skipBtnText.text);
 	}
 
@@ -67,7 +67,7 @@ public class MissionTests
 	{
 		Host host = AtGameOver (SystemLanguage.French);
 		Assert.Equal ("NOUVEAU RECORD", Managers.sceneManager.newBestText.text);
-		Assert.Equal ("FAIT", MissionManager.misisonBarGUIs [0].progressText.text);
+		Assert.Equal ("FAIT", MissionManager.missionBarGUIs [0].progressText.text);
 		Assert.StartsWith ("Ramasse 2 gemmes en une partie", Managers.missionManager.missionStatusText.text);
 		host.Run ("click sceneManager ToggleCharacterSelectPopup");
 		Assert.Equal ("FERMER", Managers.sceneManager.characterSelectBtnText.text);
@@ -82,7 +82,7 @@ public class MissionTests
 
 		Play.Fresh (SystemLanguage.Japanese);
 		Assert.Equal ("BEST", Managers.localizationManager.GetLocalizedString ("BEST"));
-		Assert.Equal ("Score 20 in one run", MissionManager.misisonBarGUIs [0].missionText.text);
+		Assert.Equal ("Score 20 in one run", MissionManager.missionBarGUIs [0].missionText.text);
 	}
 
 	// One-shot: score or gems in one run; repeat: runs that reach it; total: added up.
@@ -104,7 +104,7 @@ public class MissionTests
 		GameOver (0, 1);
 		GameOver (0, 2);
 		Assert.Equal (1, MissionManager.progress);
-		Assert.Equal ("1/2", MissionManager.misisonBarGUIs [3].progressText.text);
+		Assert.Equal ("1/2", MissionManager.missionBarGUIs [3].progressText.text);
 		GameOver (0, 3);
 		Assert.Equal (4, MissionManager.currentMission);
 		Assert.Equal (new[] { 0, 0, 0, 0 }, MissionManager.missionClaimed.Take (4));
@@ -121,7 +121,7 @@ public class MissionTests
 		Assert.Equal (2, MissionManager.progress);
 		GameOver (29, 0);
 		Assert.Equal (0, MissionManager.progress);
-		Assert.Equal ("0/3", MissionManager.misisonBarGUIs [7].progressText.text);
+		Assert.Equal ("0/3", MissionManager.missionBarGUIs [7].progressText.text);
 	}
 
 	[Fact]
@@ -138,8 +138,8 @@ public class MissionTests
 		Host.Start (SystemLanguage.English, 1);
 		Assert.Equal (2, MissionManager.currentMission);
 		Assert.Equal (100, MissionManager.skipCost);
-		Assert.Equal ("0/150", MissionManager.misisonBarGUIs [2].progressText.text);
-		Assert.True (MissionManager.misisonBarGUIs [0].skippedTextRectTransform.gameObject.activeSelf);
+		Assert.Equal ("0/150", MissionManager.missionBarGUIs [2].progressText.text);
+		Assert.True (MissionManager.missionBarGUIs [0].skippedTextRectTransform.gameObject.activeSelf);
 	}
 
 	[Fact]

@@ -867,7 +867,7 @@ public class SceneManager : MonoBehaviour {
 			Managers.missionManager.GoToCurrentMissionPos ();
 
 			if (MissionManager.currentMission < Managers.missionManager.missionStrings.Length) {
-				Managers.missionManager.skipBtnHolderRectTransform.anchoredPosition = MissionManager.misisonBarGUIs [MissionManager.currentMission].missionBarRectTransform.anchoredPosition;
+				Managers.missionManager.skipBtnHolderRectTransform.anchoredPosition = MissionManager.missionBarGUIs [MissionManager.currentMission].missionBarRectTransform.anchoredPosition;
 				Managers.missionManager.skipBtnText.text = "-" + MissionManager.skipCost.ToString ();
 			} else {
 				Managers.missionManager.skipBtnHolderRectTransform.gameObject.SetActive (false);
