@@ -21,7 +21,7 @@ public class AdsManager : MonoBehaviour
 		interstitialReady = true;
 	}
 
-	public void FetchIncentivezedAd ()
+	public void FetchIncentivizedAd ()
 	{
 		incentivizedReady = true;
 	}

@@ -370,7 +370,7 @@ public class SceneManager : MonoBehaviour {
 			}
 
 			if (session == 1) {
-				Managers.adsManager.FetchIncentivezedAd ();
+				Managers.adsManager.FetchIncentivizedAd ();
 			}
 		}
 
