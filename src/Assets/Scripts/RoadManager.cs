@@ -5,9 +5,9 @@ using UnityEngine;
 public class RoadManager : MonoBehaviour
 {
     const int NORMAL = 0;
-    const int Arena = 1;
+    const int ARENA = 1;
 
-    List<int> nextRoadList = new System.Collections.Generic.List<int>();
+    List<int> nextRoadList = new List<int>();
 
     public static List<Road> availableRoads;
     public static List<Road> usingRoads;
@@ -309,23 +309,22 @@ public class RoadManager : MonoBehaviour
     IEnumerator VanishAllGemsAndShieldsDelay()
     {
         yield return new WaitForSeconds(0.0486f);
-        int i = 0;
-            for(; i < gems.Length; ++i)
+        for(int i = 0; i < gems.Length; ++i)
+        {
+            if(gems[i].isActive)
             {
-                if(gems[i].isActive)
-                {
-                    yield return new WaitForSeconds(gemTimeDisappear);
-                    gems[i].anim.SetTrigger("Disappear");
-                }
+                yield return new WaitForSeconds(gemTimeDisappear);
+                gems[i].anim.SetTrigger("Disappear");
             }
-            for(i = 0; i < shields.Length; ++i)
+        }
+        for(int i = 0; i < shields.Length; ++i)
+        {
+            if(shields[i].isActive)
             {
-                if(shields[i].isActive)
-                {
-                    yield return new WaitForSeconds(gemTimeDisappear);
-                    shields[i].anim.SetTrigger("Disappear");
-                }
+                yield return new WaitForSeconds(gemTimeDisappear);
+                shields[i].anim.SetTrigger("Disappear");
             }
+        }
     }
 
     public void PlayCircleFX(Vector3 pos)
@@ -351,7 +350,7 @@ public class RoadManager : MonoBehaviour
         }
         else
         {
-            currentRoad = Instantiate<Road>(roadPrefabs[id], Vector3.zero, Quaternion.identity).GetComponent<Road>();
+            currentRoad = Instantiate<Road>(roadPrefabs[id], Vector3.zero, Quaternion.identity);
             allRoads.Add(currentRoad);
         }
 
@@ -434,12 +433,10 @@ public class RoadManager : MonoBehaviour
             {   
                 for(i = 0; i < usingRoads.Count; ++i)
                 {
-                    int j = 0;
-                    for(; j < overlapRoads[nextRoadList[roadIndex]].overlapBounds.Length; ++j)
+                    for(int j = 0; j < overlapRoads[nextRoadList[roadIndex]].overlapBounds.Length; ++j)
                     {
-                        int k = 0;
                         SpriteRenderer sr = overlapRoads[nextRoadList[roadIndex]].overlapBounds[j];
-                        for(; k < usingRoads[i].boundObjects.Length; ++k)
+                        for(int k = 0; k < usingRoads[i].boundObjects.Length; ++k)
                         {
                             if(sr.bounds.Intersects(usingRoads[i].boundObjects[k].bounds))
                             {
@@ -508,7 +505,7 @@ public class RoadManager : MonoBehaviour
         }
         else
         {
-            GetRoadByID((int) roadID);
+            GetRoadByID(roadID);
             
             if(currentRoad.roadID == 0 || currentRoad.roadID == 2)
             {
@@ -630,7 +627,7 @@ public class RoadManager : MonoBehaviour
 
     void PutRoadByID(int id, float length)
     {
-        GetRoadByID((int) id);
+        GetRoadByID(id);
         if(id == 0 || id == 2)
         {
             currentRoad.transform.localScale = currentRoad.transform.localScale.x*Vector3.right + 
