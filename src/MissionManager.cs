@@ -152,7 +152,7 @@ public class MissionManager : MonoBehaviour
 			skipBtnTitleText.fontSize = 58;
 			missionBarGUIPrefab.claimBtnText.fontSize = 40;
 
-			if ((float)Screen.height / (float)Screen.width > 1.98f) {
+			if ((float)Screen.height / Screen.width > 1.98f) {
 			
 				missionBarGUIPrefab.claimBtnTextRectTransform.anchoredPosition = 68 * Vector2.right + missionBarGUIPrefab.claimBtnTextRectTransform.anchoredPosition.y * Vector2.up;
 				btnSkipTextRectTransform.anchoredPosition = 46 * Vector2.right + btnSkipTextRectTransform.anchoredPosition.y * Vector2.up;
@@ -165,13 +165,13 @@ public class MissionManager : MonoBehaviour
 			}
 		}
 
-		if ((float)Screen.height / (float)Screen.width > 1.98f) {
+		if ((float)Screen.height / Screen.width > 1.98f) {
 		
 			skipBtnRectTransform.anchoredPosition = Vector2.right * 616 + Vector2.up * skipBtnRectTransform.anchoredPosition.y;
 
-		} else if ((float)Screen.height / (float)Screen.width > 1.48f) {
+		} else if ((float)Screen.height / Screen.width > 1.48f) {
 
-			if ((float)Screen.height / (float)Screen.width < 1.68f) {
+			if ((float)Screen.height / Screen.width < 1.68f) {
 
 				skipBtnRectTransform.anchoredPosition = Vector2.right * 944 + Vector2.up * skipBtnRectTransform.anchoredPosition.y;
 
@@ -183,7 +183,7 @@ public class MissionManager : MonoBehaviour
 
 		}
 
-		if ((float)Screen.height / (float)Screen.width > 1.98f) {
+		if ((float)Screen.height / Screen.width > 1.98f) {
 
 			missionBarGUIPrefab.missionBarRectTransform.anchoredPosition = Vector2.right * 220 + Vector2.up * missionBarGUIPrefab.missionBarRectTransform.anchoredPosition.y;
 			missionBarGUIPrefab.claimBtnRectTransform.anchoredPosition = Vector2.right * 476 + Vector2.up * missionBarGUIPrefab.claimBtnRectTransform.anchoredPosition.y;
@@ -193,9 +193,9 @@ public class MissionManager : MonoBehaviour
 			missionBarGUIPrefab.skippedTextRectTransform.anchoredPosition = Vector2.right * 512 + Vector2.up * missionBarGUIPrefab.skippedTextRectTransform.anchoredPosition.y;
 			missionBarGUIPrefab.missionTextRectTransform.SetSizeWithCurrentAnchors (RectTransform.Axis.Horizontal, 360);
 
-		} else if ((float)Screen.height / (float)Screen.width > 1.48f) {
+		} else if ((float)Screen.height / Screen.width > 1.48f) {
 
-			if ((float)Screen.height / (float)Screen.width < 1.68f) {
+			if ((float)Screen.height / Screen.width < 1.68f) {
 
 				missionBarGUIPrefab.missionBarRectTransform.anchoredPosition = Vector2.right * 38 + Vector2.up * missionBarGUIPrefab.missionBarRectTransform.anchoredPosition.y;
 				missionBarGUIPrefab.claimBtnRectTransform.anchoredPosition = Vector2.right * 748 + Vector2.up * missionBarGUIPrefab.claimBtnRectTransform.anchoredPosition.y;
@@ -224,7 +224,7 @@ public class MissionManager : MonoBehaviour
 
 		for (int i = 1; i < missionBarGUIs.Length; i++) {
 
-			missionBarGUIs [i] = Instantiate (missionBarGUIPrefab, Vector3.zero, Quaternion.identity) as MissionBarGUI;
+			missionBarGUIs [i] = Instantiate (missionBarGUIPrefab, Vector3.zero, Quaternion.identity);
 			missionBarGUIs [i].btnClaim.name = i.ToString ();
 
 			if (i >= 9) {

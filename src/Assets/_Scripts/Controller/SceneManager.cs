@@ -203,7 +203,7 @@ public class SceneManager : MonoBehaviour {
 		// set session is 0 at first time enter the game
 		session = 0;
 
-		screenRatio = (float)Screen.height / (float)Screen.width;
+		screenRatio = (float)Screen.height / Screen.width;
 
 		if (screenRatio < 1.7777f) {
 			splashImg.transform.localScale = Vector3.one * (16f/9f) / screenRatio;
