@@ -593,16 +593,16 @@ public class MissionManager : MonoBehaviour
 	public void Claim ()
 	{
 		Managers.soundManager.PlayGemSound ();
-		int myCurrentMission = int.Parse (EventSystem.current.currentSelectedGameObject.name);
-		PlayerPrefs.SetInt ("MissionClaimed" + myCurrentMission.ToString (), 1);
-		CharacterManager.gem += missionRewardGems [myCurrentMission];
+		int claimedMission = int.Parse (EventSystem.current.currentSelectedGameObject.name);
+		PlayerPrefs.SetInt ("MissionClaimed" + claimedMission.ToString (), 1);
+		CharacterManager.gem += missionRewardGems [claimedMission];
 		PlayerPrefs.SetInt ("Gem", CharacterManager.gem);
 		Managers.sceneManager.gemText.text = Managers.characterManager.gemText.text = gemText.text = CharacterManager.gem.ToString ();
-		missionBarGUIs [myCurrentMission].claimBtnRectTransform.gameObject.SetActive (false);
-		missionBarGUIs [myCurrentMission].checkedIconRectTransform.gameObject.SetActive (true);
-		missionBarGUIs [myCurrentMission].gemIconRectTransform.gameObject.SetActive (false);
-		missionBarGUIs [myCurrentMission].progressText.text = string.Empty;
-		gemAddText.text = "+" + missionRewardGems [myCurrentMission].ToString ();
+		missionBarGUIs [claimedMission].claimBtnRectTransform.gameObject.SetActive (false);
+		missionBarGUIs [claimedMission].checkedIconRectTransform.gameObject.SetActive (true);
+		missionBarGUIs [claimedMission].gemIconRectTransform.gameObject.SetActive (false);
+		missionBarGUIs [claimedMission].progressText.text = string.Empty;
+		gemAddText.text = "+" + missionRewardGems [claimedMission].ToString ();
 		gemAddAnim.SetTrigger ("Appear");
 
 	}
