@@ -234,7 +234,7 @@ public class CharacterManager : MonoBehaviour {
 				
 				rotAngle = Mathf.Lerp(rotAngle, 0f, rotateLerpSpeed * Time.deltaTime);
 				
-				charAnim.transform.position +=  currentSpeed * charAnim.transform.up * Time.deltaTime;;
+				charAnim.transform.position +=  currentSpeed * charAnim.transform.up * Time.deltaTime;
 				
 				carShadowSprite.transform.position = charAnim.transform.position + Vector3.down*shadowOffset;
 			}
@@ -351,7 +351,7 @@ public class CharacterManager : MonoBehaviour {
 
 				if(Input.touches[0].phase == TouchPhase.Ended){
 					isTouching = false;
-					steeringWheelTransform.eulerAngles += (-steeringWheelTransform.eulerAngles.z + (steeringWheelTransform.eulerAngles.z + 360) % 360)*Vector3.forward;;
+					steeringWheelTransform.eulerAngles += (-steeringWheelTransform.eulerAngles.z + (steeringWheelTransform.eulerAngles.z + 360) % 360)*Vector3.forward;
 				}
 			}
 		}
