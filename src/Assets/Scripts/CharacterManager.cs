@@ -205,7 +205,7 @@ public class CharacterManager : MonoBehaviour {
 				if(GameModeManager.controlMode == SPIN){
 					CheckTouch ();
 				}else{
-					CheckTouch2 ();
+					CheckTapTouch ();
 				}
 
 				smokeParticle.transform.position = charAnim.transform.position - charAnim.transform.up*0.228f;
@@ -357,7 +357,7 @@ public class CharacterManager : MonoBehaviour {
 		}
 	}
 	
-	void CheckTouch2(){
+	void CheckTapTouch(){
 		
 		if(Input.touchCount>0){
 			
